@@ -25,10 +25,12 @@ public class LineTracer : MonoBehaviour
 
     float freqCounter;
     LineRenderer lr;
+    Vector3 lastPosition;
 
     void Start()
     {
         lr = GetComponent<LineRenderer>();
+        lastPosition = transform.position;
     }
 
     void Update()
@@ -56,7 +58,8 @@ public class LineTracer : MonoBehaviour
         }
         else if (traceMode == TraceMode.Distance)
         {
-            freqCounter += 0;
+            freqCounter += Vector3.Distance(lastPosition, transform.position);
+            lastPosition = transform.position;
         }
 
         // add a point when met with criteria
