@@ -242,14 +242,13 @@ public class RaceTests : EngineTest
         Assert.False(onServer.enabled);
 
         Engine.Clear();
-        var gameObject = new GameObject("NetworkManager");
-        network = gameObject.AddComponent<NetworkManager>();
+        network = new GameObject("NetworkManager").AddComponent<NetworkManager>();
         MeshRenderer onClient = WithServerComponent(false);
         network.StartClient();
         Assert.True(onClient.enabled);
     }
 
-    /// <summary>An object whose ServerComponent wants its renderer and collider off on a server, and the inverse elsewhere.</summary>
+    /// <summary>An object whose ServerComponent wants its renderer (and other) off on a server, and the inverse elsewhere.</summary>
     static MeshRenderer WithServerComponent(bool rendererEnabled, Component other = null)
     {
         var g = new GameObject("Thing");
