@@ -118,7 +118,7 @@ public class CameraMouseMoveHandler : MonoBehaviour
         if (forceZoomEnabled || Input.GetKey(zoomKey))
         {
             Transform ct = brain.ActiveVirtualCamera.VirtualCameraGameObject.transform;
-            ct.position += ct.forward * (Input.GetAxis(axisZoom) * MoveSpeed * Time.deltaTime);
+            ct.position += ct.forward * (Input.GetAxis(axisZoom) * ZoomSpeed * Time.deltaTime);
         }
     }
 

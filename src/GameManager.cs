@@ -159,8 +159,9 @@ public class GameManager : NetworkBehaviour
         currentLevel.GenerateFromText();
         currentLevel.GenerateLevel();
 
-        // Listeners are added on every load; reusing the same level object adds them again each
-        // time.
+        // The level object is reused, so the death listener from an earlier load is removed before
+        // it is added again.
+        currentLevel.deathCollider.GetComponent<CollisionEvents>().trigger_enter.RemoveListener(OnPlayerHitDeadZone);
         currentLevel.deathCollider.GetComponent<CollisionEvents>().trigger_enter.AddListener(OnPlayerHitDeadZone);
         currentLevel.winCollider.GetComponent<CollisionEvents>().trigger_enter.AddListener(OnPlayerHitWinZone);
 
@@ -186,14 +187,16 @@ public class GameManager : NetworkBehaviour
     }
 
     public void OnPlayerHitDeadZone(Collider playerCollider) {
-        // Assumes only players enter these triggers; another collider yields a null player.
+        // Colliders other than players are ignored.
         Player player = playerCollider.GetComponent<Player>();
+        if (player == null) { return; }
         Debug.Log(string.Format("Player{0} Dies", player.NetworkObjectId));
         RepositionPlayer(player);
     }
     public void OnPlayerHitWinZone(Collider playerCollider)
     {
         Player player = playerCollider.GetComponent<Player>();
+        if (player == null) { return; }
         Debug.Log(string.Format("Player{0} Wins", player.NetworkObjectId));
         RepositionPlayer(player);
     }

@@ -59,8 +59,8 @@ public class GameWorld : MonoBehaviour
             pegs.Clear();
         }
 
-        // A trailing newline or a "\r" from Windows line endings leaves rows or cells that still
-        // reach ElementAt(0); an empty cell throws there.
+        // A trailing newline, an empty line or an empty cell gives an empty cell, which counts as a
+        // blank.
         string [] rows = levelData.Split('\n',System.StringSplitOptions.None);
         Vector3 pos = new Vector3();
 
@@ -71,9 +71,9 @@ public class GameWorld : MonoBehaviour
             h = 0;
             foreach (string cols in columns) {
 
-                // Only the first character of each comma cell counts; whitespace advances by
-                // blankPegSize.x without placing anything.
-                char c = cols.ElementAt(0);
+                // Only the first character of each comma cell counts; whitespace or an empty cell
+                // advances by blankPegSize.x without placing anything.
+                char c = cols.Length > 0 ? cols.ElementAt(0) : ' ';
                 if (char.IsWhiteSpace(c)){
                     pos.x += (blankPegSize.x);
                 }

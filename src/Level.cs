@@ -152,17 +152,18 @@ public class Level : MonoBehaviour
         var bounds = Util.GetColliderBounds(levelContainer.gameObject);
         Vector3 size = bounds.size;
         float largetstValue = Mathf.Max(size.x, size.z);
-        // The death box is a flat slab twice the level's widest side, placed well below the lowest
-        // point so falls are caught anywhere.
+        // The death box is a flat slab twice the level's widest side, its top half its height below
+        // the lowest point so falls are caught anywhere.
         size.y = 10;
         size.x = largetstValue * 2;
         size.z = largetstValue * 2;
         if(deathCollider == null) {
-            deathCollider  = gameObject.AddComponent<BoxCollider>();                    
+            deathCollider  = new GameObject("DeathZone").AddComponent<BoxCollider>();
+            deathCollider.transform.parent = transform;
         }
         deathCollider.size = size;
         Vector3 pos = bounds.center;
-        pos.y = (2 * bounds.min.y) - 5;
+        pos.y = bounds.min.y - size.y;
         deathCollider.transform.position = pos;
         deathCollider.isTrigger = true;
         if(null == deathCollider.GetComponent<CollisionEvents>()) {

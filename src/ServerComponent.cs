@@ -135,6 +135,7 @@ public class ServerComponent : NetworkBehaviour
 
     protected bool ValidateIsOnObject(Component c)
     {
+        if (c == null) return false;
         if (c.gameObject != this.gameObject)
         {
             if (searchChildren)

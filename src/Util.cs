@@ -7,12 +7,16 @@ public static class Util
     }
 
     /// <summary>
-    /// Starts from an empty bounds at the origin, so the result always includes the origin.
+    /// Starts from the first collider's bounds, so the result holds the colliders alone; with none
+    /// it is an empty bounds at the origin.
     /// </summary>
     public static Bounds GetColliderBounds(GameObject obj) {
         Bounds bounds = new Bounds();
 
         Collider[] colls = obj.GetComponentsInChildren<Collider>();
+        if(colls.Length > 0) {
+            bounds = colls[0].bounds;
+        }
         foreach(Collider coll in colls) {
             bounds.Encapsulate(coll.bounds);
         }

@@ -7,7 +7,7 @@ public class PegTests : EngineTest
     [Fact]
     public void TheBoardTextBecomesACentredGridOfPegs()
     {
-        PegScene s = Scenes.Pegs("o,o,o\n ,x, \no,o,o");
+        PegScene s = Scenes.Pegs("o,o,o\n ,x, \no,o,o\n");
         Engine.Frame();
         Vector3[] expected =
         {

@@ -59,6 +59,23 @@ public class RaceTests : EngineTest
     }
 
     [Fact]
+    public void ATrackAwayFromTheOriginKeepsItsPlaceAndGetsItsOwnBoundsAndASlabBelowIt()
+    {
+        RaceScene s = Scenes.Race();
+        Engine.Frame();
+        Level level = s.Game.currentLevel;
+        level.deathCollider = null;
+        level.keyPieces[0].transform.position = new Vector3(0, 20, 0);
+        level.levelText = "0";
+        level.GenerateFromText();
+        level.GenerateLevel();
+        Piece piece = level.generatedPieces[0];
+        Near(new Vector3(0, 20, 0), piece.transform.position);
+        Assert.True(level.GetLevelColliderBounds().min.y > 10);
+        Assert.True(level.deathCollider.bounds.max.y < piece.GetComponent<Collider>().bounds.min.y);
+    }
+
+    [Fact]
     public void DedicatedServerKeepsOneTextAndSpawnsAClientsPlayerWhileAClientBuildsTheTextItIsSent()
     {
         RaceScene s = Started(m => m.btnServer);
